@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Notifies racers entering and leaving a ramp zone.
+/// </summary>
+public class RampTrigger : MonoBehaviour
+{
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.isTrigger) return;
+		
+		if (other.GetComponent<RampEvents>() == null) return;
+		other.gameObject.SendMessage("OnRampTrigger");
+	}
+	
+	void OnTriggerExit(Collider other)
+	{
+		if (other.isTrigger) return;
+		
+		// Unlike entry, exit has no RampEvents check, so the object needs a receiver.
+		other.gameObject.SendMessage("OnRampTriggerExit");
+	}
+}

@@ -1,0 +1,10 @@
+namespace com.norronor
+{
+	/// <summary>
+	/// Exposes the state machine that drives this object's states.
+	/// </summary>
+	public interface IStateable
+	{ 
+		StateMachine StateMachine { get;}
+	}
+}
