@@ -114,7 +114,7 @@ public class CheatsManager : MonoBehaviour {
 	
 	void Update()
    	{
-        
+		HandleCheats();
 	}
 
 

@@ -1,7 +1,46 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace com.norronor
 {
+	/// <summary>
+	/// Holds states by their Id and runs one at a time: ChangeState exits the current state and
+	/// enters the new one, Update updates the current one.
+	/// </summary>
+	public class StateMachine
+	{
+		private Dictionary<string, IState> _states = new Dictionary<string, IState>();
+		private IState _currentState;
+		
+		public IState CurrentState
+		{
+			get { return _currentState; }
+		}
+		
+		public void AddState(IState state)
+		{
+			this._states[state.Id] = state;
+		}
+		
+		public void ChangeState(string id)
+		{
+			if (this._currentState != null)
+			{
+				this._currentState.Exit();
+			}
+			this._currentState = this._states[id];
+			this._currentState.Enter();
+		}
+		
+		public void Update()
+		{
+			if (this._currentState != null)
+			{
+				this._currentState.Update();
+			}
+		}
+	}
+	
 	/// <summary>
 	/// Base state with empty hooks, so subclasses override only what they need. The Id is the
 	/// string that is passed to ChangeState.
