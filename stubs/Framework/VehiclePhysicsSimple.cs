@@ -54,9 +54,10 @@ public class VehiclePhysicsSimple : MonoBehaviour
 			flat = heading * (input.Throttle * traction * SpeedPerTraction);
 		}
 		body.velocity = new Vector3(flat.x, v.y, flat.z);
+		// The craft turns after its course, so a turn makes it slide sideways for a moment.
 		if (flat.sqrMagnitude > 0.01f)
 		{
-			transform.rotation = Quaternion.LookRotation(flat);
+			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(flat), 0.1f);
 		}
 	}
 }

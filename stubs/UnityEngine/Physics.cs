@@ -319,7 +319,7 @@ namespace UnityEngine
 			Collision c = new Collision();
 			c.collider = other.col;
 			c.contacts = new ContactPoint[] { cp };
-			c.relativeVelocity = (self.body != null ? self.body.velocity : Vector3.zero) - (other.body != null ? other.body.velocity : Vector3.zero);
+			c.relativeVelocity = (other.body != null ? other.body.velocity : Vector3.zero) - (self.body != null ? self.body.velocity : Vector3.zero);
 			return c;
 		}
 	}
