@@ -266,6 +266,8 @@ public static class Scenes
 		safe.time = 0.5f;
 		safe.functionName = "RemoveKiller";
 		anim.clip.AddEvent(safe);
+		// A piece of the wreck: it kills riders who hit it until RemoveKiller.
+		Make("debris", animRoot.transform, Vector3.zero).AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
 		AnimEvents events = animRoot.AddComponent<AnimEvents>();
 		events.emitters = new ParticleSystem[] { Make("explosion_fx", animRoot.transform, Vector3.zero).AddComponent<ParticleSystem>() };
 		AudioSource audio = Make("explosion_fx_audio", animRoot.transform, Vector3.zero).AddComponent<AudioSource>();

@@ -1614,6 +1614,7 @@ public class JetSkiInterface : FiniteStateMachine
 		// set player data
 		lap = 0;
 		position = -1;
+		wrongWayActive = false;
 		posApex = "";
 		rTime = 0;
 		needleRotation = 0;
