@@ -11,7 +11,6 @@ namespace com.norronor
 	{
 		private StateMachine _stateMachine;
 		private CallArgs _requestedCall;
-		private int _updatePool = -1;
 		
 		public event EventHandler<UpdateEventArgs> UpdatePoolChanged;
 		
@@ -38,11 +37,6 @@ namespace com.norronor
 			get { return _stateMachine; }
 		}
 		
-		public int UpdatePool
-		{
-			get { return _updatePool; }
-		}
-		
 		/// <summary>
 		/// Keeps the call and starts the sequence; the call is made once the grab has been sent.
 		/// </summary>
@@ -60,7 +54,6 @@ namespace com.norronor
 		
 		public void ChangeUpdatePool(int pool)
 		{
-			this._updatePool = pool;
 			if (UpdatePoolChanged != null)
 			{
 				UpdatePoolChanged(this, new UpdateEventArgs(pool));
