@@ -275,6 +275,7 @@ public class PagesTests
 		Play.Until(() => Play.Player.GetComponent<KeyboardInputs>().enabled, 1500);
 		Assert.Equal("level_3", Application.loadedLevelName);
 		Assert.Equal("" + total, Play.Text("tfScore"));
+		Assert.DoesNotContain("[loading]", UIHost.Show());
 		Play.NoErrors();
 	}
 

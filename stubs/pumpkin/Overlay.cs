@@ -16,7 +16,8 @@ namespace pumpkin.display
 			EngineHost.Resetting += DropInstance;
 		}
 
-		// Made on first use (and again once destroyed): a kept object named overlayCameraName.
+		// Made on first use: an object of the current scene named overlayCameraName, not kept. A level
+		// load destroys it with the scene, and the next use makes a new one with an empty stage.
 		public static MovieClipOverlayCameraBehaviour instance
 		{
 			get
@@ -25,7 +26,6 @@ namespace pumpkin.display
 				{
 					GameObject go = new GameObject(overlayCameraName);
 					current = go.AddComponent<MovieClipOverlayCameraBehaviour>();
-					DontDestroyOnLoad(go);
 				}
 				return current;
 			}
