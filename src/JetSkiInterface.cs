@@ -115,6 +115,10 @@ public class JetSkiInterface : FiniteStateMachine
 			for (int i = 0; i < LevelsCount; ++i) {
 				bestLaps[i] = PlayerPrefs.GetFloat("bl" + i, bestLaps[i]);
 			}
+			// A run saved after its last race has ended: Reset before the level is used.
+			if (LevelsCount == currentLevel) {
+				Reset();
+			}
 		}
 
 		public void Save()
@@ -926,6 +930,10 @@ public class JetSkiInterface : FiniteStateMachine
 	private void OnStartEnter(FSMObject self, float time)
 	{
 		Debug.Log("startpage enter");
+		// MENU on the last race's reward page comes here before the final page's Reset.
+		if (LevelsCount == playerData.GetCurrentLevel()) {
+			playerData.Reset();
+		}
 
 		/*
 		 * start page enter

@@ -341,6 +341,24 @@ public class PagesTests
 	}
 
 	[Fact]
+	public void MenuAfterTheLastRaceAndABootSavedPastItStartAgainFromRaceOne()
+	{
+		Play.Boot("cl=int:4", "ts=int:20000");
+		Play.Click("btContinueSP");
+		Play.Until(() => Play.Player.GetComponent<KeyboardInputs>().enabled, 1500);
+		RaceTo(2);
+		Play.Click("btMenu");
+		Assert.False(Play.Shown("btContinueSP"));
+		Play.StartRace();
+		Assert.Equal("level_2", Application.loadedLevelName);
+		Play.NoErrors();
+
+		Play.Boot("cl=int:5", "ts=int:20000");
+		Assert.True(Play.Shown("btPlayStart"));
+		Assert.False(Play.Shown("btContinueSP"));
+	}
+
+	[Fact]
 	public void RetryPageSavesTheHighscoreThenTryAgainRestartsTheRaceAndMenuLeaves()
 	{
 		Play.Boot();
