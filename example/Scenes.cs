@@ -220,8 +220,6 @@ public static class Scenes
 		{
 			anim.AddClip(Clip(clip), clip);
 		}
-		// The landing holds its last frame: PlayerAnimations waits for it to reach the end.
-		anim["land"].wrapMode = WrapMode.ClampForever;
 		Transform bone = Make("ROOT", Make("char", model.transform, Vector3.zero).transform, Vector3.zero).transform;
 		bone.gameObject.AddComponent<SkinnedMeshRenderer>();
 		foreach (string part in new string[] { "pelvis", "spine1", "spine2", "spine3", "neck", "head", "helmet" })

@@ -77,8 +77,9 @@ public class AnimEvents : MonoBehaviour {
 		{
 			if (c.name == name) 
 			{
-				// Enabling activates the collider's whole GameObject.
+				// Enabling activates the collider's whole GameObject and the Collider component.
 				c.gameObject.active = true;
+				c.enabled = true;
 			}
 		}
 	}

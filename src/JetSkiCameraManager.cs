@@ -71,7 +71,7 @@ public class JetSkiCameraManager : MonoBehaviour
 
   void LateUpdate()
   {
-		float deltaTime = Time.fixedDeltaTime;
+		float deltaTime = Time.deltaTime;
     float y = playerRef.transform.position.y;
 
     if (TimeManager.Instance.MasterSource.IsPaused)
@@ -238,7 +238,7 @@ public class JetSkiCameraManager : MonoBehaviour
 	private void HandleCameraSmoothing()
 	{
 		float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-		float deltaTime = Time.fixedDeltaTime;
+		float deltaTime = Time.deltaTime;
     if (smoothSourceOffsetTimer > -1)
     {
       if (smoothCameraInterp == true)
@@ -373,10 +373,12 @@ public class JetSkiCameraManager : MonoBehaviour
     }
     else
     {
-      // Immediate changes leave any running interpolation timers set, so HandleCameraSmoothing can
-      // still move the offsets afterwards.
+      // Immediate changes stop any running interpolation, so HandleCameraSmoothing leaves the
+      // offsets where they are set here.
       followCamera.sourceOffset = sourceOffset;
       followCamera.targetOffset = targetOffset;
+      smoothSourceOffsetTimer = -1;
+      smoothTargetOffsetTimer = -1;
     }
 	}	
 	

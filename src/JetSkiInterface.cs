@@ -557,7 +557,7 @@ public class JetSkiInterface : FiniteStateMachine
 			btBlockRightDown.x += nChunks * chunkWidth;
 			btBlockRightDisable.x += nChunks * chunkWidth;
 			tfLabel.x = btBlockLeft.x + btBlockLeft.width * 0.5f
-			+ (btBlockRight.x - btBlockRight.x) * 0.5f
+			+ (btBlockRight.x - btBlockLeft.x) * 0.5f
 			- (float)textFieldLenght * 0.5f;
 			tfLabel.y += vOffset;
 		}

@@ -60,6 +60,8 @@ public class PlayerAnimations : MonoBehaviour
 			
 			playerAnim["land"].layer = 0;
 			playerAnim["land"].speed = 1.0f;
+			// Holds the last frame, so normalizedTime reaches 1 for OnLandExec.
+			playerAnim["land"].wrapMode = WrapMode.ClampForever;
 			
 			playerAnim["death"].layer = 0;
 			playerAnim["death"].speed = 1.0f;

@@ -17,7 +17,7 @@ public class RampTrigger : MonoBehaviour
 	{
 		if (other.isTrigger) return;
 		
-		// Unlike entry, exit has no RampEvents check, so the object needs a receiver.
+		if (other.GetComponent<RampEvents>() == null) return;
 		other.gameObject.SendMessage("OnRampTriggerExit");
 	}
 }

@@ -118,8 +118,8 @@ public class StartCamera : MonoBehaviour {
 		} else {
 			noise = Vector3.Lerp(noise,new Vector3(),Mathf.Min(deltaTime*5f,1));
 		}
-			// Camera two is pinned back to the fence offsets every frame.
-			gameObject.transform.position = fence.transform.TransformPoint(sourceOffsetTwo);
+			// Camera two is pinned back to the fence offsets every frame, plus the shake.
+			gameObject.transform.position = fence.transform.TransformPoint(sourceOffsetTwo) + noise;
 		gameObject.transform.LookAt(fence.transform.TransformPoint(targetOffsetTwo));
 	}
 	

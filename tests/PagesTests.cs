@@ -377,6 +377,8 @@ public class PagesTests
 		Assert.Equal(0f, Play.Player.GetComponent<VehicleRaceData>().RaceTime);
 		Assert.True(Vector3.Distance(Scenes.PointAt(Scenes.StartGrid, 2f), Play.Player.transform.position) < 1f);
 		Play.Until(() => Play.Player.GetComponent<KeyboardInputs>().enabled, 1500);
+		// The start line's camera preset holds: the last race's finish view no longer pulls at it.
+		Assert.Equal(new Vector3(0f, -4f, 8.5f), GameObject.Find("Main Camera").GetComponent<FollowVehicleClassic>().targetOffset);
 		Assert.Equal("1/3", Play.Text("tfLap"));
 		Assert.Equal("0", Play.Text("tfScore"));
 

@@ -306,6 +306,14 @@ public class PresentationTests
 		Play.Until(() => Rider.lastJumpTime < 0f, 100);
 		Play.Frames(15);
 		Near(normal, Follow.targetOffset, 0.001f);
+
+		// In slow motion the pivot drops at 3 a second of game time, not of frames.
+		Play.Clock.TimeMultiplier = 0.1f;
+		Play.Frames(30);
+		Vector3 pivot = Follow.pivotOffset;
+		Play.Player.transform.position += Vector3.up * 3f;
+		Play.Frames(10);
+		Assert.InRange(Vector3.Distance(pivot, Follow.pivotOffset), 0.05f, 0.07f);
 		Play.NoErrors();
 	}
 
@@ -314,6 +322,13 @@ public class PresentationTests
 	{
 		Play.Boot();
 		Play.Click("btPlayStart");
+		// The intro shakes the second start camera: held there, it stays off its fence view.
+		Rigidbody body = Play.Player.GetComponent<Rigidbody>();
+		body.isKinematic = true;
+		Play.Frames(180);
+		Vector3 view = GameObject.FindGameObjectWithTag("Fence").transform.TransformPoint(Cam.GetComponent<StartCamera>().sourceOffsetTwo);
+		Assert.InRange(Vector3.Distance(view, Cam.transform.position), 0.05f, 7f);
+		body.isKinematic = false;
 		Func<float> off = () => Vector3.Distance(Cam.transform.position, Play.Player.transform.TransformPoint(Follow.sourceOffset + Follow.pivotOffset));
 		Play.Until(() => CamState == (int)JetSkiCameraManager.CamStates.follow, 300);
 		float start = Play.Clock.TotalTime;

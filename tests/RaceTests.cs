@@ -426,6 +426,14 @@ public class RaceTests
 			Play.Frames(2);
 			Assert.Equal(4, GameObject.Find(name).GetComponent<VehicleTrackData>().branchesMask);
 		}
+		// Animation events that switch a linked collider off and on again leave it on.
+		AnimEvents events = Get<AnimEvents>("Anim_root");
+		Collider debris = Get<BoxCollider>("debris");
+		events.colliders = new Collider[] { debris };
+		events.SendMessage("DisableCollider", "debris");
+		Assert.False(debris.enabled);
+		events.SendMessage("EnableCollider", "debris");
+		Assert.True(debris.enabled);
 		Play.NoErrors();
 	}
 
