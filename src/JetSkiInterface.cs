@@ -365,10 +365,7 @@ public class JetSkiInterface : FiniteStateMachine
 		}
 		// Assumes the map clip has at least one child. The offset is (0, -height) of that child.
 		MovieClip mcMap = mcMaps.getChildAt<MovieClip>(0);
-		return new Tuple<int, int>(
-			Mathf.RoundToInt(0),
-			Mathf.RoundToInt(0 - mcMap.height)
-		);
+		return new Tuple<int, int>(0, Mathf.RoundToInt(-mcMap.height));
 	}
 
 	public void SetState(int state)
@@ -422,7 +419,7 @@ public class JetSkiInterface : FiniteStateMachine
 		MovieClip btBlockLeft = mc.getChildByName<MovieClip>("mcButtonSmallLeftUp");
 		MovieClip btBlockFill = mc.getChildByName<MovieClip>("mcButtonSmallFillUp");
 
-		btBlockFill.scaleX = (float)textFieldLenght / btBlockFill.width;
+		btBlockFill.scaleX = textFieldLenght / btBlockFill.width;
 		btBlockRight.x = btBlockFill.x + btBlockFill.width * 0.5f - 1;
 		btBlockLeft.x = btBlockFill.x - btBlockLeft.width - btBlockFill.width * 0.5f + 1;
 		// center text
@@ -455,18 +452,18 @@ public class JetSkiInterface : FiniteStateMachine
 		if (arrow)
 		{
 			btArrow = mc.getChildByName<MovieClip>("mcPlayArrow");
-			textFieldWidth = (float)textFieldLength + (float)(btArrow.width);
+			textFieldWidth = textFieldLength + btArrow.width;
 		}
 		else
 		{
-			textFieldWidth = (float)textFieldLength;
+			textFieldWidth = textFieldLength;
 		}
 
 		// stretch button fill
 		btBlockFill.scaleX = 1;
 		// Fill scale comes from the wanted width minus 1.2 left caps, times 0.1. Example: 110 text
 		// plus a 20 wide arrow and a 10 wide cap give (130 - 12) * 0.1 = 11.8.
-		btBlockFill.scaleX = ((float)textFieldWidth - ((float)btBlockLeft.width * 0.6f * 2)) * 0.1f;
+		btBlockFill.scaleX = (textFieldWidth - (btBlockLeft.width * 0.6f * 2)) * 0.1f;
 		// place rigth and left block
 		btBlockRight.x = btBlockFill.x + btBlockFill.width * 0.5f - 1;
 		btBlockLeft.x = btBlockFill.x - btBlockFill.width * 0.5f - btBlockLeft.width + 1;
@@ -508,30 +505,30 @@ public class JetSkiInterface : FiniteStateMachine
 		if (stretchButton)
 		{
 			// stretching
-			btBlockFill.scaleX = (float)textFieldLenght / btBlockFill.width;
+			btBlockFill.scaleX = textFieldLenght / btBlockFill.width;
 			btBlockRight.x = btBlockFill.x + btBlockFill.width * 0.5f;
 			btBlockLeft.x = btBlockFill.x - btBlockFill.width * 0.5f;
 
-			btBlockFillOver.scaleX = (float)textFieldLenght / btBlockFillOver.width;
+			btBlockFillOver.scaleX = textFieldLenght / btBlockFillOver.width;
 			btBlockRightOver.x = btBlockFillOver.x + btBlockFillOver.width * 0.5f;
 			btBlockLeftOver.x = btBlockFillOver.x - btBlockFillOver.width * 0.5f;
 
-			btBlockFillDown.scaleX = (float)textFieldLenght / btBlockFillDown.width;
+			btBlockFillDown.scaleX = textFieldLenght / btBlockFillDown.width;
 			btBlockRightDown.x = btBlockFillDown.x + btBlockFillDown.width * 0.5f;
 			btBlockLeftDown.x = btBlockFillDown.x - btBlockFillDown.width * 0.5f;
 
-			btBlockFillDisable.scaleX = (float)textFieldLenght / btBlockFillDisable.width;
+			btBlockFillDisable.scaleX = textFieldLenght / btBlockFillDisable.width;
 			btBlockRightDisable.x = btBlockFillDisable.x + btBlockFillDisable.width * 0.5f;
 			btBlockLeftDisable.x = btBlockFillDisable.x - btBlockFillDisable.width * 0.5f;
 
-			tfLabel.x = (float)textFieldLenght * 0.5f;
+			tfLabel.x = textFieldLenght * 0.5f;
 		}
 		else
 		{
 			float chunkWidth = btBlockFill.width;
 			// One fill chunk already exists, so only the extra chunks are added. Example: a 110
 			// wide label on 40 wide chunks gives ceil(2.75) - 1 = 2.
-			int nChunks = (int)Mathf.Ceil((float)textFieldLenght / btBlockFill.width) - 1;
+			int nChunks = (int)Mathf.Ceil(textFieldLenght / btBlockFill.width) - 1;
 
 			for (int i = 0; i < nChunks; i++)
 			{
@@ -558,10 +555,10 @@ public class JetSkiInterface : FiniteStateMachine
 			btBlockRightDisable.x += nChunks * chunkWidth;
 			tfLabel.x = btBlockLeft.x + btBlockLeft.width * 0.5f
 			+ (btBlockRight.x - btBlockLeft.x) * 0.5f
-			- (float)textFieldLenght * 0.5f;
+			- textFieldLenght * 0.5f;
 			tfLabel.y += vOffset;
 		}
-		tfLabel.width = (float)textFieldLenght;
+		tfLabel.width = textFieldLenght;
 	}
 
 	public void InitOffgame(string offgameLabel) {
@@ -1402,8 +1399,8 @@ public class JetSkiInterface : FiniteStateMachine
 	private void CreateWrongWayFlyier() {
 		MovieClip flyier = new MovieClip("Flash/jetski.swf:mcSvolazzWrongwayClass");
 		flyier.name = "wrongWayFlyier";
-		flyier.x = (float)Screen.width * 0.5f;
-		flyier.y =  (float)Screen.width * 0.25f;
+		flyier.x = Screen.width * 0.5f;
+		flyier.y =  Screen.width * 0.25f;
 		// add flyier to the list
 		flyiersList.Add(flyier);
 		stage.addChildAt(flyier, 0);
@@ -1497,8 +1494,8 @@ public class JetSkiInterface : FiniteStateMachine
 		{
 			MovieClip drop = new MovieClip("Flash/jetski.swf:mcDropClass");
 			drop.getChildByName<MovieClip>("mcDropSprite").gotoAndStop(Random.Range(1, 3));
-			drop.x = (float)Random.Range(10, Screen.width - 10);
-			drop.y = (float)Random.Range(10, Screen.height - 10);
+			drop.x = Random.Range(10, Screen.width - 10);
+			drop.y = Random.Range(10, Screen.height - 10);
 			// Drops tilt by the current speed, mirrored on each side of the screen centre.
 			drop.rotation = drop.x > Screen.width*0.5f? -speed: speed;
 			// Each drop removes itself at frame 80.
@@ -1678,9 +1675,9 @@ public class JetSkiInterface : FiniteStateMachine
 		}
 		float raceTime = humanVehicleRaceData.RaceTime;
 
-		tfTime.text = StringUtils.MillisecondsToTime (raceTime, true).ToString();
+		tfTime.text = StringUtils.MillisecondsToTime (raceTime, true);
 
-		Vector3 velocity = (Vector3)humanVehiclePhysics.Velocity;
+		Vector3 velocity = humanVehiclePhysics.Velocity;
 		velocity.y = 0;
 
 		float dT = TimeManager.Instance.MasterSource.DeltaTime;
@@ -1723,8 +1720,8 @@ public class JetSkiInterface : FiniteStateMachine
 			}
 		}
 
-		Vector3 heading = (Vector3)humanTrackData.TokenTangent;
-		float nextDot = Vector3.Dot(heading, ((Component)humanTrackData).gameObject.transform.forward);
+		Vector3 heading = humanTrackData.TokenTangent;
+		float nextDot = Vector3.Dot(heading, humanTrackData.gameObject.transform.forward);
 		// Hysteresis: the flyier appears when the heading dot drops below -0.1 and clears only
 		// once it goes above 0, so small wobble near 0 does not make it flicker.
 		if (!wrongWayActive && nextDot < -0.1) {

@@ -121,7 +121,7 @@ public class PlayerController : MonoBehaviour {
 	}
 	//--- VELOCITY ---
 	public Vector3 Velocity {
-		get {return (Vector3)vehiclePhysics.Velocity;}
+		get {return vehiclePhysics.Velocity;}
 	}
 	public int Lap {
 		get {return vehicleRaceData.Lap;}	
@@ -635,7 +635,7 @@ public class PlayerController : MonoBehaviour {
 	void UpdateSlideSpeed()
 	{
 		// Velocity along the craft's right axis; positive means sliding right.
-		slideSpeed = DALTETEC.Math.DALTETECVector3.Dot((DALTETEC.Math.DALTETECVector3)transform.right,vehiclePhysics.Velocity);
+		slideSpeed = DALTETEC.Math.DALTETECVector3.Dot(transform.right,vehiclePhysics.Velocity);
 	}
 	
 	//--- UPDATE WATER WAKES ---------------------------------------------------------------	
