@@ -177,8 +177,7 @@ public class JetSkiCameraManager : MonoBehaviour
       return;
     
     lastRampJumpTime = -1;
-    float interTime = 0.25f;
-		SwitchCameraData(CameraData.Normal, interTime, false, false);
+		SwitchCameraData(CameraData.Normal, 0.25f, false, false);
 	}
 
 	private void OnStartCam()

@@ -22,13 +22,10 @@ public class JetSkiGameManager : MonoBehaviour {
     Transform t = (Instantiate(fxWaterSplash) as GameObject).transform;
     // A splash on the player is parented to it so it travels with the craft, 0.2 below its origin;
     // others stay at the given world position.
-    bool b = go.GetInstanceID() == playerRef.GetInstanceID();
-    if (b)
+    if (go.GetInstanceID() == playerRef.GetInstanceID())
     {
-      t.transform.parent = go.transform;
-      Vector3 v = Vector3.zero;
-      v.y = -0.2f;
-      t.transform.localPosition = v;
+      t.parent = go.transform;
+      t.localPosition = new Vector3(0f, -0.2f, 0f);
     }
     else
     {

@@ -597,8 +597,7 @@ public class JetSkiInterface : FiniteStateMachine
 
 		MovieClip mc = evt.currentTarget as MovieClip;
 		mc.gotoAndStop("dn");
-		string s = mc.name;
-		switch (s)
+		switch (mc.name)
 		{
 
 		case "btContinueSP":
@@ -1762,8 +1761,7 @@ public class JetSkiInterface : FiniteStateMachine
 		transform.root.BroadcastMessage("PlayClick");
 		MovieClip mc = evt.currentTarget as MovieClip;
 		mc.gotoAndStop("dn");
-		string s = mc.name;
-		switch (s)
+		switch (mc.name)
 		{
 		case "btSoundOff":
 			btSoundOff.visible = false;

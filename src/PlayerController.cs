@@ -416,10 +416,8 @@ public class PlayerController : MonoBehaviour {
 		}
 	}
 	void VerticalLock() {
-		Vector3 zv = new Vector3(rigidbody.velocity.x,0f,rigidbody.velocity.z);
-		rigidbody.velocity = zv;
-		Vector3 za = new Vector3(rigidbody.angularVelocity.x,0f,rigidbody.angularVelocity.z);
-		rigidbody.angularVelocity = za;
+		rigidbody.velocity = new Vector3(rigidbody.velocity.x,0f,rigidbody.velocity.z);
+		rigidbody.angularVelocity = new Vector3(rigidbody.angularVelocity.x,0f,rigidbody.angularVelocity.z);
 		
 		Debug.Log("VERTICAL LOCK");
 			
