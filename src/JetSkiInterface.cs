@@ -1485,8 +1485,8 @@ public class JetSkiInterface : FiniteStateMachine
 
 	public void CreateDrops(int minRange, int maxRange)
 	{
-		// The integer Random.Range excludes maxRange, so the count is minRange to maxRange-1. Line
-		// 1420 likewise picks frame 1 or 2.
+		// The integer Random.Range excludes maxRange, so the count is minRange to maxRange-1. The
+		// drop sprite's frame below is likewise 1 or 2.
 		int nrDrops = Random.Range(minRange, maxRange);
 
 		for (int i = 0; i < nrDrops; i++)
