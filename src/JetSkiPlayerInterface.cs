@@ -66,16 +66,16 @@ public class JetSkiPlayerInterface : MonoBehaviour
 	
 	
 	
-	public void OnMapPosChanged(Tuple<int, int> t)
+	public void OnMapPosChanged(Tuple<int, int> mapPos)
 	{
 		// Returns until Start has set _interface.
 		if (null == this._interface)
 			return;
 		
-		Tuple<int, int> mo = this._interface.GetMapOffset();
-		this.mapMarker.x = (mo.First + t.First);
+		Tuple<int, int> mapOffset = this._interface.GetMapOffset();
+		this.mapMarker.x = (mapOffset.First + mapPos.First);
 		// The marker is lifted 5 units on level 4 and 10 on every other level.
-		this.mapMarker.y = (mo.Second + t.Second - (this._interface.CurrentLevel == 4 ? 5 : 10));		
+		this.mapMarker.y = (mapOffset.Second + mapPos.Second - (this._interface.CurrentLevel == 4 ? 5 : 10));		
 	}
 	
 	void Start()

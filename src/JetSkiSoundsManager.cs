@@ -144,10 +144,10 @@ public class JetSkiSoundsManager : MonoBehaviour
 	
     public void FadeMusic()
     {        
-       float currentTime = TimeManager.Instance.MasterSource.DeltaTime;
+       float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
        // Each call closes the deltaTime share of the gap to full volume: 0.4 with a delta of 0.02
        // becomes 0.412. It only rises, so it must be called every frame.
-       musicSource.volume = musicSource.volume + (1f - musicSource.volume) * currentTime;        
+       musicSource.volume = musicSource.volume + (1f - musicSource.volume) * deltaTime;        
     }
 
     void Awake()

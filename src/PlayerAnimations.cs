@@ -301,10 +301,10 @@ public class PlayerAnimations : MonoBehaviour
 	{
 		// Expects a "Root" child holding a "player" child with an Animation; without it the FSM
 		// constructor fails.
-		Transform transform = this.transform.Find("Root");
+		Transform root = transform.Find("Root");
 		Animation playerAnim = null;
 		
-		foreach (Transform child in transform) {
+		foreach (Transform child in root) {
 			if ("player" == child.name) {
 				// Uses the legacy Component.animation accessor.
 				playerAnim = child.animation;
